@@ -96,9 +96,9 @@ namespace dwmGlassBar
         public virtual void DrawItemSeparator(Graphics graphics, Rectangle bounds) {
             bounds.Y += 2;
             bounds.Height -= 6;
-            bounds.Width = SeparatorWidth;
-            // Shifts the line by half its own width, not to the centre of the item.
+            // Moves to the middle of the item first, then gives the line its width.
             bounds.X += bounds.Width / 2;
+            bounds.Width = SeparatorWidth;
 
             using (Brush strokeBrush = CreateBarStrokeBrush(bounds.Size)) {
                 graphics.FillRectangle(strokeBrush, bounds);

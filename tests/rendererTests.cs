@@ -6,7 +6,7 @@ namespace dwmGlassBar.Tests
 {
     public class rendererTests {
         [Fact]
-        public void SeparatorWidth_repaints_and_sets_the_line_width() {
+        public void SeparatorWidth_repaints_and_sets_the_width_of_the_line_in_the_middle() {
             testBar bar = new testBar();
             glassBarItem separator = new glassBarItem();
             separator.Text = "-";
@@ -20,13 +20,14 @@ namespace dwmGlassBar.Tests
                 Rectangle r = separator.ClientRectangle;
                 int y = r.Y + r.Height / 2;
                 Color body = bmp.GetPixel(r.X + 1, y);
-                int line = 0;
+                int line = 0, first = -1;
                 for (int x = r.X; x < r.Right; x++) {
-                    if (bmp.GetPixel(x, y) != body) {
-                        line++;
+                    if (bmp.GetPixel(x, y) != body && line++ == 0) {
+                        first = x;
                     }
                 }
                 Assert.Equal(4, line);
+                Assert.Equal(r.X + r.Width / 2, first);
             }
         }
 
