@@ -197,9 +197,10 @@ namespace dwmGlassBar
             set {
                 //draw a separator
                 if (value) {
-                    // Setting true only saves the text and repaints the bar; the text itself is
-                    // left as it was.
+                    // Setting true saves the text, gives the item the separator text "-" and
+                    // repaints the bar.
                     _oldtext = Text;
+                    Text = "-";
                     AlertChanged(false);
                 } else { 
                     Text = _oldtext;

@@ -65,6 +65,17 @@ namespace dwmGlassBar.Tests
         }
 
         [Fact]
+        public void IsSeparator_gives_the_item_the_separator_text_and_false_restores_it() {
+            glassBarItem item = new glassBarItem();
+            item.Text = "Copy";
+            item.IsSeparator = true;
+            Assert.True(item.IsSeparator);
+            Assert.Equal("-", item.Text);
+            item.IsSeparator = false;
+            Assert.Equal("Copy", item.Text);
+        }
+
+        [Fact]
         public void Disabled_icon_is_drawn_through_the_greyscale_matrix() {
             testBar bar = new testBar();
             glassBarItem item = new glassBarItem();
