@@ -30,6 +30,7 @@ namespace dwmGlassBar
             }
             set {
                 if (List[index] != value) {
+                    value.Owner = _owner;
                     List[index] = value;
                     AlertChanged();
                 }

@@ -41,6 +41,8 @@ namespace dwmGlassBar.Tests
 
             bar.Items[0] = b;
             Assert.Same(b, bar.Items[0]);
+            Assert.Same(bar, b.Owner);
+            bar.PaintBar().Dispose();
 
             before = bar.Repaints;
             bar.Items.Remove(b);
