@@ -198,13 +198,15 @@ namespace dwmGlassBar
                 graphics.FillPie(fill, fillrect, arcangle, 180);
             }
 
-            // The stroke pen owns the gradient brush it was made from, and that brush is not
-            // disposed here.
-            using (Pen strokePen = new Pen(CreateBarStrokeBrush(fillrect.Size))) {
+            // A pen does not own the brush it was made from, so each gradient brush is disposed
+            // with its pen.
+            using (Brush strokeBrush = CreateBarStrokeBrush(fillrect.Size))
+            using (Pen strokePen = new Pen(strokeBrush)) {
                 graphics.DrawArc(strokePen, fillrect, arcangle, 180);
             }
 
-            using (Pen outerStrokePen = new Pen(CreateBarOuterStrokeBrush(bounds.Size))) {
+            using (Brush outerStrokeBrush = CreateBarOuterStrokeBrush(bounds.Size))
+            using (Pen outerStrokePen = new Pen(outerStrokeBrush)) {
                 graphics.DrawArc(outerStrokePen, bounds, arcangle, 180);
             }
         }
