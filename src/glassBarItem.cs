@@ -240,9 +240,12 @@ namespace dwmGlassBar
             get { return _parent; }
             set {
                 _parent = value;
+                if (_parent == null) {
+                    return;
+                }
 
                 // The owner must already have a renderer, and the size is reset from its strip
-                // image; a null owner throws here.
+                // image; a null owner only detaches the item.
                 _clientrect.Size = _parent.Renderer.GetItemBackgroundSize(_type);
 
                 if (_icon != null) {
