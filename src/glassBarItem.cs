@@ -305,11 +305,9 @@ namespace dwmGlassBar
            
 
             if (_icon != null) {
-                Rectangle clr = ClientRectangle;
-
                 // Centres the icon on the item; an icon wider than the item gets a negative
                 // offset, e.g. a 40-wide icon on a 32-wide item starts 4 pixels to the left.
-                Point p = new Point(clr.X - ((_icon.Size.Width - ClientRectangle.Width) / 2),
+                Point p = new Point(ClientRectangle.X - ((_icon.Size.Width - ClientRectangle.Width) / 2),
                     ClientRectangle.Y - ((_icon.Size.Height - ClientRectangle.Height) / 2));
                 _r.DrawImage(graphics, _icon, _currectState,  new Rectangle(p, _icon.Size));
             }
@@ -319,9 +317,7 @@ namespace dwmGlassBar
                 // The overlay shows only while the item is hot or pushed, faded with the new
                 // state's alpha.
                 if (_currectState == DrawState.Hot || _currectState == DrawState.Pushed) {
-                    Rectangle clr = ClientRectangle;
-
-                    Point p = new Point(clr.X - ((_overlay.Size.Width - ClientRectangle.Width) / 2),
+                    Point p = new Point(ClientRectangle.X - ((_overlay.Size.Width - ClientRectangle.Width) / 2),
                         ClientRectangle.Y - ((_overlay.Size.Height - ClientRectangle.Height) / 2));
             
                     _r.DrawImage(graphics, _overlay, _currectState, alpha, new Rectangle(p, _overlay.Size));
