@@ -109,7 +109,7 @@ namespace dwmGlassBar
             Image backitem = _imageForType[type];
 
             if (backitem != null) {
-                using (ImageAttributes atr = new System.Drawing.Imaging.ImageAttributes()) {
+                using (ImageAttributes atr = new ImageAttributes()) {
                     ColorMatrix mCurrent = new ColorMatrix();
                     mCurrent.Matrix00 = 1f;
                     mCurrent.Matrix11 = 1f;
@@ -246,7 +246,7 @@ namespace dwmGlassBar
                 return;
             }
 
-            ImageAttributes atr = new System.Drawing.Imaging.ImageAttributes();
+            ImageAttributes atr = new ImageAttributes();
 
             // Disabled replaces the opacity matrix, so disabled images ignore the fade alpha.
             if ((state & DrawState.Disabled) == DrawState.Disabled) {
@@ -289,9 +289,9 @@ namespace dwmGlassBar
                 case BarPart.Center:
                     return new Size(40, 51);
                 case BarPart.Thumb:
-                    return new System.Drawing.Size(1, 33);
+                    return new Size(1, 33);
                 default:
-                    return System.Drawing.Size.Empty;
+                    return Size.Empty;
             }
         }
 
