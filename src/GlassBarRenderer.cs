@@ -30,8 +30,8 @@ namespace dwmGlassBar
         protected Color _btmLiteColor = Color.FromArgb(85, 226, 223, 230);
         protected Color _fillColor = Color.FromArgb(65, 219, 231, 239);
 
-        public GlassBarRenderer(glassBar form) {
-            _glassBar = form;
+        public GlassBarRenderer(glassBar owner) {
+            _glassBar = owner;
 
             // Rows hold luminance weights 0.299, 0.587 and 0.114 so each channel takes the same
             // grey, and alpha is scaled to 0.3 for a faded disabled look.

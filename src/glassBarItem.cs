@@ -283,9 +283,9 @@ namespace dwmGlassBar
         }
 
         public void Draw(Graphics graphics) {
-            GlassBarRenderer _r = _parent.Renderer;
+            GlassBarRenderer renderer = _parent.Renderer;
             if (IsSeparator) {
-                _r.DrawItemSeparator(graphics, _clientrect);
+                renderer.DrawItemSeparator(graphics, _clientrect);
                 return;
             }
 
@@ -298,10 +298,10 @@ namespace dwmGlassBar
                 // for the new state.
                 alpha = Math.Abs(1 - oldalpha);
 
-                _r.DrawItemBackground(graphics, Type, _lastState, oldalpha, _clientrect);
+                renderer.DrawItemBackground(graphics, Type, _lastState, oldalpha, _clientrect);
             }
 
-            _r.DrawItemBackground(graphics, Type, _currectState, alpha, _clientrect);
+            renderer.DrawItemBackground(graphics, Type, _currectState, alpha, _clientrect);
            
 
             if (_icon != null) {
@@ -309,7 +309,7 @@ namespace dwmGlassBar
                 // offset, e.g. a 40-wide icon on a 32-wide item starts 4 pixels to the left.
                 Point p = new Point(ClientRectangle.X - ((_icon.Size.Width - ClientRectangle.Width) / 2),
                     ClientRectangle.Y - ((_icon.Size.Height - ClientRectangle.Height) / 2));
-                _r.DrawImage(graphics, _icon, _currectState,  new Rectangle(p, _icon.Size));
+                renderer.DrawImage(graphics, _icon, _currectState,  new Rectangle(p, _icon.Size));
             }
 
 
@@ -320,7 +320,7 @@ namespace dwmGlassBar
                     Point p = new Point(ClientRectangle.X - ((_overlay.Size.Width - ClientRectangle.Width) / 2),
                         ClientRectangle.Y - ((_overlay.Size.Height - ClientRectangle.Height) / 2));
             
-                    _r.DrawImage(graphics, _overlay, _currectState, alpha, new Rectangle(p, _overlay.Size));
+                    renderer.DrawImage(graphics, _overlay, _currectState, alpha, new Rectangle(p, _overlay.Size));
                 }
             }
         }
